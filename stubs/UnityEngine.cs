@@ -190,11 +190,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
 
-        public T GetComponent<T>()
-        {
-            return gameObject.GetComponent<T>();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return gameObject.GetComponentInChildren<T>();
