@@ -108,7 +108,7 @@ public class DigitSpanScene
                 }
                 else
                 {
-                    field.GetComponent<TMP_InputField>().text = words[3];
+                    field.GetComponent<TMP_InputField>().text = words.ElementAtOrDefault(3) ?? "";
                 }
                 break;
             case "finish":

@@ -37,6 +37,10 @@ public class JobTests
         scene.Command("start");
         Assert.Equal("TestCanvas|TestPrompt:", Lines(scene));
         Frames(scene);
+
+        // um campo vazio ou nao numerico e salvo como 0
+        System.Array.ForEach(new[] { "configure", "set 1 DuracaoReset", "set 2 DuracaoRepeticaoDigitos tres", "finish" }, scene.Command);
+        Assert.Equal(new[] { "0:0:0:0", "1:0:4:0" }, File.ReadAllLines(configurationFile));
     }
 
     [Fact]

@@ -82,9 +82,10 @@ public class TaskSelectorManager : MonoBehaviour
         Dictionary<string, int> taskVariables = new Dictionary<string, int>();
 
         taskVariables.Add("Task", dropdown.value);
-        taskVariables.Add("DuracaoReset", int.Parse(duracaoReset.text));
-        taskVariables.Add("NumDigitos", int.Parse(numDigitos.text));
-        taskVariables.Add("DuracaoRepeticaoDigitos", int.Parse(duracaoRepeticaoDigitos.text));
+        // campo vazio ou nao numerico vale 0, o valor padrao
+        taskVariables.Add("DuracaoReset", int.TryParse(duracaoReset.text, out int duracaoResetValor) ? duracaoResetValor : 0);
+        taskVariables.Add("NumDigitos", int.TryParse(numDigitos.text, out int numDigitosValor) ? numDigitosValor : 0);
+        taskVariables.Add("DuracaoRepeticaoDigitos", int.TryParse(duracaoRepeticaoDigitos.text, out int duracaoRepeticaoValor) ? duracaoRepeticaoValor : 0);
 
         return taskVariables;
     }
