@@ -84,9 +84,14 @@ public class JobTests
             "21 MainMenuCanvas digitSpan_4_2",
         }, Frames(scene));
 
-        // a proxima execucao recomeca pelos primeiros clipes
+        // a proxima execucao comeca sem cruz e recomeca pelos primeiros clipes
         scene.Command("start");
-        Assert.Contains("7 TestCanvas|TestPrompt:|RedCross digitSpan_4_1", Frames(scene));
+        Assert.Equal(new[]
+        {
+            "0 TestCanvas|TestPrompt: digitSpan_4_2",
+            "5 TestCanvas|TestPrompt:|WhiteCross digitSpan_4_2",
+            "7 TestCanvas|TestPrompt:|RedCross digitSpan_4_1",
+        }, Frames(scene).Take(3));
     }
 
     [Fact]

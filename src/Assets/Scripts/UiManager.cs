@@ -60,6 +60,9 @@ public class UiManager : MonoBehaviour
         mainMenuCanvas.SetActive(false);
         testCanvas.SetActive(true);
         whiteCross.gameObject.SetActive(false);
+        // esconde tambem a cruz que ficou da execucao anterior
+        greenCross.gameObject.SetActive(false);
+        redCross.gameObject.SetActive(false);
         testPrompt.text = "";
     }
 
