@@ -39,7 +39,7 @@ public class JobTests
         Frames(scene);
 
         // um campo vazio ou nao numerico e salvo como 0
-        System.Array.ForEach(new[] { "configure", "set 1 DuracaoReset", "set 2 DuracaoRepeticaoDigitos tres", "finish" }, scene.Command);
+        Run("configure", "set 1 DuracaoReset", "set 2 DuracaoRepeticaoDigitos tres", "finish");
         Assert.Equal(new[] { "0:0:0:0", "1:0:4:0" }, File.ReadAllLines(configurationFile));
     }
 
