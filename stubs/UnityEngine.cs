@@ -117,7 +117,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf => active;
 
         // Ao ativar, acorda os componentes que ainda nao acordaram, como o Unity

@@ -29,7 +29,7 @@ public class TaskListManager : MonoBehaviour
         Debug.Log("Removing task");
         var obj = instantiatedSelectors.Last();
         instantiatedSelectors.Remove(obj);
-        Destroy(obj.gameObject);
+        Destroy(obj);
         taskCounter.text = instantiatedSelectors.Count.ToString();
     }
 
